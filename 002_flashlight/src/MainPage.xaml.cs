@@ -11,9 +11,9 @@ using Microsoft.Devices.Sensors;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Microsoft.Phone.Tasks;
-using flashlight.Properties;
+using JetBrains.Annotations;
 using ShakeGestures;
-using Umeng;
+using UmengSDK;
 
 namespace flashlight
 {
@@ -51,6 +51,7 @@ namespace flashlight
             // the light.
             ShakeGesturesHelper.Instance.MinimumRequiredMovesForShake = 8;
             ShakeGesturesHelper.Instance.ShakeGesture += InstanceOnShakeGesture;
+            ShakeGesturesHelper.Instance.Active = true;
             if (Compass.IsSupported)
             {
                 // A reading every 100 ms is up to ten UI updates a second through
@@ -488,8 +489,8 @@ namespace flashlight
 
         /// <summary>
         /// The reading is negated so the dial's RotateTransform turns against the heading and north
-        /// stays fixed. The text picks one of eight 45° sectors centred on each direction; for
-        /// example, an angle of 30 falls in 22.5 to 67.5 and shows NorthEast.
+        /// stays fixed. The text picks one of eight 45° sectors of the heading, centred on each
+        /// direction; for example, a heading of 30 falls in 22.5 to 67.5 and shows NorthEast.
         /// </summary>
         private void CompassOnCurrentValueChanged(object sender,
                                                   SensorReadingEventArgs<CompassReading>
@@ -499,40 +500,41 @@ namespace flashlight
             {
                 Dispatcher.BeginInvoke(() =>
                 {
-                    CompassAngle = -sensorReadingEventArgs.SensorReading.TrueHeading;
-                    if (CompassAngle >= 0 && CompassAngle < 22.5)
+                    var heading = sensorReadingEventArgs.SensorReading.TrueHeading;
+                    CompassAngle = -heading;
+                    if (heading >= 0 && heading < 22.5)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.North;
                     }
-                    else if (CompassAngle >= 22.5 && CompassAngle < 67.5)
+                    else if (heading >= 22.5 && heading < 67.5)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.NorthEast;
                     }
-                    else if (CompassAngle >= 67.5 && CompassAngle < 112.5)
+                    else if (heading >= 67.5 && heading < 112.5)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.East;
                     }
-                    else if (CompassAngle >= 112.5 && CompassAngle < 157.5)
+                    else if (heading >= 112.5 && heading < 157.5)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.SouthEast;
                     }
-                    else if (CompassAngle >= 157.5 && CompassAngle < 202.5)
+                    else if (heading >= 157.5 && heading < 202.5)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.South;
                     }
-                    else if (CompassAngle >= 202.5 && CompassAngle < 247.5)
+                    else if (heading >= 202.5 && heading < 247.5)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.SouthWest;
                     }
-                    else if (CompassAngle >= 247.5 && CompassAngle < 292.5)
+                    else if (heading >= 247.5 && heading < 292.5)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.West;
                     }
-                    else if (CompassAngle >= 292.5 && CompassAngle < 337.5)
+                    else if (heading >= 292.5 && heading < 337.5)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.NorthWest;
                     }
-                    else if (CompassAngle >= 337.5 && CompassAngle < 360)
+                    else if (heading >= 337.5 && heading < 360)
                     {
                         CompassSurfaceNoLed.Text = flashlight.Resources.AppResources.North;
                     }
@@ -626,6 +628,7 @@ namespace flashlight
         /// </summary>
         private void SosCheckBox_Checked(object sender, RoutedEventArgs e)
         {
+            _sosEnable = true;
             IsTorchOn = true;
             SwitchTorchPower(false);
             AlwaysOn.Text = flashlight.Resources.AppResources.SOS;
@@ -637,6 +640,7 @@ namespace flashlight
         private void SosCheckBox_Unchecked(object sender, RoutedEventArgs e)
         {
             _sosTimer.Stop();
+            _sosEnable = false;
             AlwaysOn.Text = flashlight.Resources.AppResources.AlwaysOn;
             AlwaysOnNoLed.Text = flashlight.Resources.AppResources.AlwaysOn;
             if (IsTorchOn) SwitchTorchPower(true);

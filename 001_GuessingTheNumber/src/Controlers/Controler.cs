@@ -17,8 +17,8 @@ namespace GuessingTheNumber.Controlers
         public Controler()
         {
             var calc = new Random();
-            // Next(999) excludes its bound, so the secret is 0 to 998.
-            RandomNumber = calc.Next(999);
+            // Next excludes its upper bound, so the secret is 1 to 999: Check takes only numbers above 0.
+            RandomNumber = calc.Next(1, 1000);
         }
 
         public int RandomNumber { get; private set; }
