@@ -140,6 +140,12 @@ namespace PhoneHost
             return screen.AppendLine("LED: " + (VideoCamera.LedLit ? "on" : "off")).ToString();
         }
 
+        /// <summary>The text of the page's text block of that name, shown or not.</summary>
+        public string TextOf(string name)
+        {
+            return ((TextBlock)Page.FindName(name)).Text;
+        }
+
         private IEnumerable<ApplicationBarIconButton> AppBarButtons
         {
             get { return Page.ApplicationBar.Buttons.Cast<ApplicationBarIconButton>(); }

@@ -44,6 +44,11 @@ namespace PhoneHost
             return _phone.Reactivate(state, journal);
         }
 
+        public string TextOf(string name)
+        {
+            return _phone.TextOf(name);
+        }
+
         public void Close()
         {
             if (!_tombstoned) _phone.Close();
