@@ -131,7 +131,7 @@ namespace Tests
             Assert.Contains("CheckBox \"lock screen\" on\n  CheckBox \"light at start\" on\n  CheckBox \"shake\" off\n"
                             + "  CheckBox \"camera key\" on\n  CheckBox \"compass\" on\n", settings);
             Assert.Contains("LED: on", phone.Do("back", "shake"));
-            Assert.Contains("LED: off", phone.Do("tap settings", "tap shake", "back", "shake"));
+            Assert.Contains("LED: off", phone.Do("tap settings", "tap shake", "back", "wait 2", "shake"));
 
             phone.Restart();
             Assert.Contains("CheckBox \"shake\" on", phone.Do("tap settings"));

@@ -43,10 +43,13 @@ namespace Tests
         }
 
         [Fact]
-        public void EnoughSwingsAlongOneAxisGiveOneShakeOfThatAxis()
+        public void EnoughSwingsAlongOneAxisGiveOneShakeOfThatAxisAndAPauseStartsTheCountOver()
         {
-            Swing(5);
+            Swing(12);
             Assert.Equal(new[] { ShakeType.Y }, _shakes);
+            _time += TimeSpan.FromSeconds(1.1);
+            Swing(4);
+            Assert.Equal(new[] { ShakeType.Y, ShakeType.Y }, _shakes);
         }
 
         [Fact]

@@ -6,7 +6,7 @@ namespace ShakeGestures
     /// <summary>
     /// Detects shakes from the accelerometer's readings. A move along an axis is a swing of the
     /// acceleration along it; enough moves along one axis, each within a second of the last, make a
-    /// shake.
+    /// shake, reported once however long it goes on.
     /// </summary>
     public class ShakeGesturesHelper
     {
@@ -69,8 +69,7 @@ namespace ShakeGestures
             for (var axis = 0; axis < values.Length; axis++)
             {
                 if (!CountMove(axis, values[axis], e.SensorReading.Timestamp)) continue;
-                if (_moves[axis] < MinimumRequiredMovesForShake) continue;
-                ResetMoves();
+                if (_moves[axis] != MinimumRequiredMovesForShake) continue;
                 var handler = ShakeGesture;
                 if (handler != null) handler(this, new ShakeGestureEventArgs((ShakeType) axis));
                 return;
