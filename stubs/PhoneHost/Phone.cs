@@ -133,8 +133,7 @@ namespace PhoneHost
             var screen = new StringBuilder("[" + Page.GetType().Name + "]\n");
             foreach (var line in Walk(Page.Content as UIElement, 0, true))
                 screen.Append(' ', 2 * line.Value).AppendLine(Describe(line.Key));
-            if (Page.ApplicationBar != null && Page.ApplicationBar.IsVisible)
-                screen.AppendLine("app bar: " + string.Join(" ", AppBarButtons.Select(b => "[" + b.Text + "]")));
+            if (AppBarButtons.Any()) screen.AppendLine("app bar: " + string.Join(" ", AppBarButtons.Select(b => "[" + b.Text + "]")));
             var progress = SystemTray.GetProgressIndicator(Page);
             if (progress != null && progress.IsVisible) screen.AppendLine("progress: " + progress.Text);
             return screen.AppendLine("LED: " + (VideoCamera.LedLit ? "on" : "off")).ToString();
@@ -148,7 +147,12 @@ namespace PhoneHost
 
         private IEnumerable<ApplicationBarIconButton> AppBarButtons
         {
-            get { return Page.ApplicationBar.Buttons.Cast<ApplicationBarIconButton>(); }
+            get
+            {
+                return Page.ApplicationBar == null || !Page.ApplicationBar.IsVisible
+                           ? Enumerable.Empty<ApplicationBarIconButton>()
+                           : Page.ApplicationBar.Buttons.Cast<ApplicationBarIconButton>();
+            }
         }
 
         private void StartApp()
@@ -227,10 +231,13 @@ namespace PhoneHost
             var match = Visible().FirstOrDefault(e => (e as FrameworkElement)?.Name == name
                                                       || (e is ButtonBase b && b.Content as string == name)
                                                       || e.GetType().Name == name);
-            var appBarButton = Page.ApplicationBar == null || !Page.ApplicationBar.IsVisible ? null : AppBarButtons.FirstOrDefault(b => b.Text == name);
-            if (match == null && appBarButton != null) appBarButton.RaiseClick();
-            if (match == null && appBarButton == null) PhoneEnvironment.Show("nothing to tap: " + name);
-            if (match == null) return;
+            if (match == null)
+            {
+                var appBarButton = AppBarButtons.FirstOrDefault(b => b.Text == name);
+                if (appBarButton != null) appBarButton.RaiseClick();
+                else PhoneEnvironment.Show("nothing to tap: " + name);
+                return;
+            }
             var button = default(ButtonBase);
             for (var element = match as FrameworkElement; element != null && button == null; element = element.Parent) button = element as ButtonBase;
             if (button == null) match.RaiseTap();
