@@ -113,6 +113,7 @@ namespace Tests
             Assert.Contains("CompassSurface rotated -350", phone.Do("compass 350"));
             Assert.Equal("North", phone.Session.TextOf("CompassSurfaceNoLed"));
             Assert.Contains("CompassSurface rotated -350", phone.Do("tap settings", "compass 90", "back"));
+            Assert.Contains("CompassSurface rotated -90", phone.Do("compass 90"));
         }
 
         [Fact]
