@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -29,7 +29,6 @@ namespace PhoneHost
 {
     public sealed class Phone
     {
-        private const BindingFlags AllFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private readonly Assembly _appAssembly;
         private Application _application;
 
@@ -66,8 +65,7 @@ namespace PhoneHost
             Guard(() =>
             {
                 StartApp();
-                var copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                foreach (var entry in state) State[entry.Key] = Copy(entry.Value, copies);
+                foreach (var entry in state) State[entry.Key] = Copy(entry.Value);
                 PhoneApplicationService.Current.RaiseActivated();
                 foreach (var uri in journal.Take(journal.Length - 1))
                     Frame.Journal.Add(new KeyValuePair<Uri, System.Windows.Controls.Page>(new Uri(uri, UriKind.Relative), null));
@@ -258,33 +256,15 @@ namespace PhoneHost
             }
         }
 
-        /// <summary>Copies an object of the ended process into this one: its types by name, its delegates to
-        /// the objects copied with it.</summary>
-        private static object Copy(object value, Dictionary<object, object> copies)
+        /// <summary>Carries an object of the ended process into this one as the phone keeps State: written
+        /// and read back by the DataContractSerializer, its types found here by name.</summary>
+        private static object Copy(object value)
         {
-            if (value == null || AssemblyLoadContext.GetLoadContext(value.GetType().Assembly) == AssemblyLoadContext.Default) return value;
-            if (copies.TryGetValue(value, out var done)) return done;
-            var type = value.GetType();
-            if (type.IsEnum) return Enum.ToObject(Map(type), Convert.ToInt64(value));
-            var copy = RuntimeHelpers.GetUninitializedObject(Map(type));
-            copies[value] = copy;
-            for (; AssemblyLoadContext.GetLoadContext(type.Assembly) != AssemblyLoadContext.Default; type = type.BaseType)
-                foreach (var field in type.GetFields(AllFields))
-                {
-                    var target = Map(type).GetField(field.Name, AllFields);
-                    var old = field.GetValue(value);
-                    target.SetValue(copy, old is Delegate handler ? CopyDelegate(handler, target.FieldType, copies) : Copy(old, copies));
-                }
-            return copy;
-        }
-
-        private static Delegate CopyDelegate(Delegate handler, Type type, Dictionary<object, object> copies)
-        {
-            return Delegate.Combine(handler.GetInvocationList()
-                .Where(d => d.Target == null || copies.ContainsKey(d.Target))
-                .Select(d => Delegate.CreateDelegate(type, d.Target == null ? null : copies[d.Target],
-                    Map(d.Method.DeclaringType).GetMethod(d.Method.Name, AllFields | BindingFlags.Static)))
-                .ToArray());
+            if (value == null) return null;
+            var stream = new System.IO.MemoryStream();
+            new DataContractSerializer(value.GetType()).WriteObject(stream, value);
+            stream.Position = 0;
+            return new DataContractSerializer(Map(value.GetType())).ReadObject(stream);
         }
 
         private static Type Map(Type type)

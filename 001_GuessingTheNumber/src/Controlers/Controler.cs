@@ -21,7 +21,7 @@ namespace GuessingTheNumber.Controlers
             RandomNumber = calc.Next(1, 1000);
         }
 
-        public int RandomNumber { get; private set; }
+        public int RandomNumber { get; set; }
 
         public GreaterLower CheckNumber(int inputNumber)
         {

@@ -68,8 +68,8 @@ namespace GuessingTheNumber.ViewModel
             {
                 return _attemptsCount;
             }
-            // Only OnCheck and OnNewGame change the count.
-            private set
+            // Public so the phone's State keeps it; in play only OnCheck and OnNewGame change the count.
+            set
             {
                 _attemptsCount = value;
                 // Update UI
@@ -96,13 +96,17 @@ namespace GuessingTheNumber.ViewModel
         }
 
         /// <summary>
-        /// Exposes the secret; the shake handler shows it.
+        /// Exposes the secret; the shake handler shows it. Set when the phone's State is read back.
         /// </summary>
         public int PhoneNumber
         {
             get
             {
                 return _ctrl.RandomNumber;
+            }
+            set
+            {
+                _ctrl.RandomNumber = value;
             }
         }
 
