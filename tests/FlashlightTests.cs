@@ -136,6 +136,11 @@ namespace Tests
 
             phone.Restart();
             Assert.Contains("CheckBox \"shake\" on", phone.Do("tap settings"));
+
+            phone.Session.Close();
+            File.WriteAllText(Path.Combine(phone.Store, "__ApplicationSettings"), "unreadable");
+            phone.Restart();
+            Assert.Contains("LED: on", phone.Do("wait 2"));
         }
 
         [Fact]

@@ -49,8 +49,8 @@ namespace flashlight
         {
             try
             {
-                // If this throws, the field stays null, and any later get, set or Save
-                // dereferences it.
+                // If this throws, the field stays null: every setting then reads as its default
+                // and nothing is stored.
                 this._isolatedStorageSettings = IsolatedStorageSettings.ApplicationSettings;
             }
             catch (Exception)
@@ -199,6 +199,7 @@ namespace flashlight
         {
             bool valueChanged = false;
 
+            if (_isolatedStorageSettings == null) return valueChanged;
             if (_isolatedStorageSettings.Contains(Key))
             {
                 // A value equal to the stored one is skipped, which keeps the entry's existing
@@ -221,7 +222,7 @@ namespace flashlight
         {
             valueType value;
 
-            if (_isolatedStorageSettings.Contains(Key))
+            if (_isolatedStorageSettings != null && _isolatedStorageSettings.Contains(Key))
             {
                 // A direct cast with no conversion: a string stored under a bool key throws
                 // InvalidCastException rather than falling back to the default.
@@ -239,7 +240,7 @@ namespace flashlight
         {
             // Persists every pending entry in the store, including ones added through
             // AddOrUpdateValue by other callers.
-            _isolatedStorageSettings.Save();
+            if (_isolatedStorageSettings != null) _isolatedStorageSettings.Save();
         }
     }
 }
