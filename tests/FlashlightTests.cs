@@ -48,6 +48,7 @@ namespace Tests
             var phone = Started();
             Assert.Contains("LED: off", phone.Do("lock", "wait 1.4"));
             Assert.Contains("LED: on", phone.Do("wait 0.5"));
+            Assert.Contains("LED: off", phone.Do("deactivate", "tombstone", "activate", "lock", "wait 2"));
 
             phone = Started();
             phone.Do("tap settings", "tap lock screen", "back");

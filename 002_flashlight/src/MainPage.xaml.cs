@@ -301,7 +301,8 @@ namespace flashlight
 
         /// <summary>
         /// When running under lock is turned off, the light is switched off. Otherwise recording,
-        /// or SOS, is stopped, and the camera is rebuilt after the 1.4 s wait.
+        /// or SOS, is stopped, and the camera is rebuilt after the 1.4 s wait. Without a camera there
+        /// is none to rebuild.
         /// </summary>
         private void RootFrameOnObscured(object sender, ObscuredEventArgs e)
         {
@@ -310,6 +311,7 @@ namespace flashlight
                 IsTorchOn = false;
                 return;
             }
+            if (_videoCamera == null) return;
             if (_sosEnable)
             {
                 _sosTimer.Stop();
