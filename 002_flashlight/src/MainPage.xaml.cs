@@ -414,6 +414,8 @@ namespace flashlight
 					else
 					{
 						Dispatcher.BeginInvoke(() => HasLed = false);
+						// No camera to wait for: the screen light can switch at once.
+						CanSwitch = true;
 					}
 				}
                 Dispatcher.BeginInvoke(() =>
@@ -552,11 +554,11 @@ namespace flashlight
 
         /// <summary>
         /// The LED is lit by starting video recording with LampEnabled set, and turned off by
-        /// stopping it. Nothing happens until a camera exists and CanSwitch is true.
+        /// stopping it. Nothing happens until CanSwitch is true and, with an LED, a camera exists.
         /// </summary>
         private void SwitchTorchPower(bool torchOn)
         {
-            if (_videoCamera == null || !CanSwitch) return;
+            if ((HasLed && _videoCamera == null) || !CanSwitch) return;
             if (HasLed)
             {
                 if (torchOn)
