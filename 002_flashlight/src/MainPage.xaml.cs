@@ -633,7 +633,9 @@ namespace flashlight
         private void SosCheckBox_Checked(object sender, RoutedEventArgs e)
         {
             _sosEnable = true;
-            IsTorchOn = true;
+            // Marked on without lighting: lighting would lock switching and drop the off below.
+            _isTorchOn = true;
+            OnPropertyChanged("IsTorchOn");
             SwitchTorchPower(false);
             AlwaysOn.Text = flashlight.Resources.AppResources.SOS;
             AlwaysOnNoLed.Text = flashlight.Resources.AppResources.SOS;
