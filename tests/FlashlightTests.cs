@@ -48,7 +48,6 @@ namespace Tests
             var phone = Started();
             Assert.Contains("LED: off", phone.Do("lock", "wait 1.4"));
             Assert.Contains("LED: on", phone.Do("wait 0.5"));
-            Assert.Contains("LED: off", phone.Do("deactivate", "tombstone", "activate", "lock", "wait 2"));
 
             phone = Started();
             phone.Do("tap settings", "tap lock screen", "back");
@@ -64,6 +63,8 @@ namespace Tests
             Assert.Contains("progress: Waiting for device...\nLED: off", phone.Do("activate"));
             Assert.Contains("LED: off", phone.Do("wait 1.4"));
             Assert.Contains("LED: on", phone.Do("wait 0.5"));
+            Assert.Contains("LED: on", phone.Do("deactivate", "tombstone", "activate", "wait 2"));
+            Assert.Contains("LED: on", phone.Do("deactivate", "activate", "wait 2"));
         }
 
         [Fact]

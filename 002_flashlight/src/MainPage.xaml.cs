@@ -393,10 +393,10 @@ namespace flashlight
 			else
 				Ad.Visibility = Visibility.Collapsed;
 
-            // The camera and layers are set up only on a New navigation. Coming back from the
-            // settings page reuses them, while the compass and ad parts above and below run on
-            // every visit.
-            if (args.NavigationMode == NavigationMode.New)
+            // The camera and layers are set up on a New navigation, or when the page has no camera,
+            // as one rebuilt after the phone ended the process. Coming back from the settings page
+            // reuses them, while the compass and ad parts above and below run on every visit.
+            if (args.NavigationMode == NavigationMode.New || _videoCamera == null)
             {
 				if (_videoCamera == null)
 				{
