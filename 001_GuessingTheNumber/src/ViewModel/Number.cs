@@ -199,8 +199,8 @@ namespace GuessingTheNumber.ViewModel
             var message = string.Format("Hi, I have a \"{0}\" game. I guessed the number in {1} attempts! :-)", 
                 appInfo.AppNameVer, _attemptsCount);
 
-            var xml = new SmsComposeTask() {Body = message};
-            xml.Show();
+            var smsComposeTask = new SmsComposeTask() {Body = message};
+            smsComposeTask.Show();
         }
 
         private bool OnSendSMSCanExecute(object parameters)
