@@ -56,8 +56,7 @@ namespace flashlight
             {
                 // A reading every 100 ms is up to ten UI updates a second through
                 // CompassOnCurrentValueChanged.
-                var compass = new Compass {TimeBetweenUpdates = TimeSpan.FromMilliseconds(100)};
-                _compass = compass;
+                _compass = new Compass {TimeBetweenUpdates = TimeSpan.FromMilliseconds(100)};
             }
             else
             {
@@ -223,7 +222,7 @@ namespace flashlight
                 }
                 else
                 {
-                    _sosTimer.Interval = TimeSpan.FromSeconds(0);
+                    _sosTimer.Interval = TimeSpan.Zero;
                     _sosStep = 0;
                     _sosTimer.Start();
                 }
@@ -619,10 +618,10 @@ namespace flashlight
         [NotifyPropertyChangedInvocator]
         private void OnPropertyChanged(string propertyName)
         {
-            PropertyChangedEventHandler temp = PropertyChanged;
-            if (temp != null)
+            PropertyChangedEventHandler handler = PropertyChanged;
+            if (handler != null)
             {
-                temp(this, new PropertyChangedEventArgs(propertyName));
+                handler(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 
